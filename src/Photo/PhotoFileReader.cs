@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.IO.IsolatedStorage;
+
+namespace UIFramework.Photo
+{
+    public class PhotoFileReader
+    {
+        private static IPhotoProjectSerializer photo = new Photo();
+        private static IPhotoProjectSerializer photo2 = new BiPhotoProject();
+        private PhotoStorage storage;
+
+        public PhotoFileReader(PhotoStorage storage)
+        {
+            this.storage = storage;
+        }
+
+        private static IPhotoProjectSerializer GetSerializer(string fileExtension)
+        {
+            if (photo.FileExtension == fileExtension)
+                return photo;
+            if (photo2.FileExtension == fileExtension)
+                return photo2;
+
+            throw new InvalidOperationException("Unsupported file extension");
+        }
+        
+        public Photo Read(IsolatedStorageFile iStorage, string fileName)
+        {
+            if (iStorage == null)
+                return null;
+
+            string fileExtension = GetFileExtension(fileName);
+            string JPGFilePath;
+
+            // Only in TwoPhotos mode does a file without the two-photo extension count as old. In
+            // any other mode every file is read as it is and never converted.
+            if (!IsLatestExtension(fileExtension))
+            {
+                // the file was already converted, so the old one is deleted
+                JPGFilePath = ReplaceFileExtension(fileName, photo.FileExtension, photo2.FileExtension);
+                if (iStorage.FileExists(JPGFilePath))
+                {
+                    UIFramework.Common.IOHelper.SafeDeleteFile(fileName, iStorage);
+                    return null;
+                }
+            }
+
+            // This is outside the try, so an unsupported extension throws to the caller instead of
+            // returning null.
+            IPhotoProjectSerializer serializer = GetSerializer(fileExtension);
+            try
+            {
+                using (IsolatedStorageFileStream fileStream = iStorage.OpenFile(storage.StorageDirectory + "/" + fileName, FileMode.Open))
+                {
+                    if (fileStream.Length == 0)
+                        return null;
+
+                    Photo photo = serializer.Read(fileStream);
+
+                    if(IsLatestExtension(fileExtension))
+                        return photo;
+
+                    BiPhotoProject photoNew = BiPhotoProject.ConvertFrom(photo);
+                    storage.SaveToStorage(photoNew);
+                    return photoNew;
+                }
+            }
+            catch (Exception) { }
+            return null;
+        }
+
+        private static string GetFileExtension(string fileName)
+        {
+            // The two-photo extension is tested first, so a name ending in both extensions is
+            // treated as two-photo.
+            if (fileName.EndsWith(photo2.FileExtension))
+                return photo2.FileExtension;
+
+            if (fileName.EndsWith(photo.FileExtension))
+                return photo.FileExtension;
+
+            return null;
+        }
+
+        private static string ReplaceFileExtension(string fileName, string oldExtension, string newExtension)
+        {
+            if (string.IsNullOrEmpty(fileName) || string.IsNullOrEmpty(oldExtension) || string.IsNullOrEmpty(newExtension))
+                return null;
+
+            // Both "abc" and ".abc" match "name.abc".
+            if (!oldExtension.StartsWith("."))
+                oldExtension = oldExtension.Insert(0, ".");
+
+            if (!newExtension.StartsWith("."))
+                newExtension = newExtension.Insert(0, ".");
+
+            if (!fileName.EndsWith(oldExtension))
+                return null;
+
+            // For example, "a.old" with ".old" and ".new" gives "a.new".
+            string fileNameWithoutExtension = fileName.Remove(fileName.Length - oldExtension.Length);
+            return fileNameWithoutExtension + newExtension;
+        }
+
+        private bool IsLatestExtension(string fileExtension)
+        {
+            if (Framework.AppContext.Current.PhotoProjectType == Framework.PhotoProjectType.TwoPhotos)
+            {
+                if (fileExtension != photo2.FileExtension)
+                    return false;
+            }
+            return true;
+        }
+    }
+}
