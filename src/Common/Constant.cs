@@ -15,6 +15,11 @@ namespace UIFramework.Common
         /// As a JPEG quality, this value lies in the range 0 to 100.
         /// </summary>
         public const int JpegQuality = 95;
+        /// <summary>
+        /// The int constants that ImageHelper counts, indexes and places with.
+        /// </summary>
+        public const int Zero = 0;
+        public const int One = 1;
         public const string FacebookIcon = @"/UIFramework;component/Assets/Images/facebook.png";
         public const string FacebookDisabledIcon = @"/UIFramework;component/Assets/Images/facebookDisable.png";
         public const string TwitterIcon = @"/UIFramework;component/Assets/Images/Twitter.png";

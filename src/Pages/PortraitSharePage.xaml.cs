@@ -362,6 +362,7 @@ namespace UIFramework.Pages
             InitializeComponent();
             normalBrush = Resources["normalBrush"] as Brush;
             hintBrush = Resources["hintBrush"] as Brush;
+            this.msgTxtBox.Text = Strings.comment_hint;
             // Only LayoutRoot gets this page as its DataContext. The full-screen image sits
             // outside it and binds by element name.
             this.LayoutRoot.DataContext = this;
