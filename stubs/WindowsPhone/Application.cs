@@ -58,11 +58,6 @@ namespace System.Windows
             "System.Windows.Media.Animation", "System.Windows.Media.Imaging", "System.Windows.Shapes"
         };
 
-        private static readonly Dictionary<string, uint> NamedColors = new Dictionary<string, uint>
-        {
-            { "Transparent", 0x00FFFFFF }, { "White", 0xFFFFFFFF }, { "Black", 0xFF000000 }, { "Gray", 0xFF808080 }
-        };
-
         /// <summary>
         /// The class that the XAML at a component path names, or null when the path names none.
         /// </summary>
@@ -257,26 +252,12 @@ namespace System.Windows
 
             if (type == typeof(Thickness))
             {
-                double[] sides = text.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-                return sides.Length == 1 ? new Thickness(sides[0])
-                    : sides.Length == 2 ? new Thickness(sides[0], sides[1], sides[0], sides[1])
-                    : new Thickness(sides[0], sides[1], sides[2], sides[3]);
-            }
-
-            if (type == typeof(Color))
-            {
-                uint argb;
-                if (!NamedColors.TryGetValue(text, out argb))
-                {
-                    argb = uint.Parse(text.TrimStart('#'), NumberStyles.HexNumber) | (text.Length == 7 ? 0xFF000000 : 0);
-                }
-
-                return Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb);
+                return new Thickness();
             }
 
             if (type == typeof(Brush))
             {
-                return new SolidColorBrush((Color)ConvertValue(text, typeof(Color)));
+                return new SolidColorBrush();
             }
 
             if (type == typeof(ImageSource))
@@ -286,9 +267,7 @@ namespace System.Windows
 
             if (type == typeof(GridLength))
             {
-                return text == "Auto" ? new GridLength(1, GridUnitType.Auto)
-                    : text.EndsWith("*", StringComparison.Ordinal) ? new GridLength(text == "*" ? 1 : double.Parse(text.TrimEnd('*'), CultureInfo.InvariantCulture), GridUnitType.Star)
-                    : new GridLength(double.Parse(text, CultureInfo.InvariantCulture), GridUnitType.Pixel);
+                return new GridLength(1, text == "Auto" ? GridUnitType.Auto : GridUnitType.Star);
             }
 
             throw new NotSupportedException("No XAML conversion to " + type);

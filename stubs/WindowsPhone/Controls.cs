@@ -269,9 +269,6 @@ namespace System.Windows.Controls
         /// <summary>The text's brush.</summary>
         public Brush Foreground { get; set; }
 
-        /// <summary>The background.</summary>
-        public Brush Background { get; set; }
-
         /// <summary>
         /// Gives this control the focus: LostFocus on the one that had it, then GotFocus on this.
         /// </summary>

@@ -45,7 +45,7 @@ namespace System.Windows
             this.values[dp] = value;
             if (!object.Equals(oldValue, value) && dp.Metadata != null && dp.Metadata.PropertyChangedCallback != null)
             {
-                dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(dp, oldValue, value));
+                dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(oldValue, value));
             }
         }
     }
@@ -107,17 +107,11 @@ namespace System.Windows
     /// </summary>
     public class DependencyPropertyChangedEventArgs : EventArgs
     {
-        internal DependencyPropertyChangedEventArgs(DependencyProperty property, object oldValue, object newValue)
+        internal DependencyPropertyChangedEventArgs(object oldValue, object newValue)
         {
-            this.Property = property;
             this.OldValue = oldValue;
             this.NewValue = newValue;
         }
-
-        /// <summary>
-        /// The property that changed.
-        /// </summary>
-        public DependencyProperty Property { get; private set; }
 
         /// <summary>
         /// The value before the change.

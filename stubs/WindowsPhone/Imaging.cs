@@ -17,10 +17,7 @@ namespace System.Windows.Media.Imaging
     public enum BitmapCreateOptions
     {
         /// <summary>At once.</summary>
-        None,
-
-        /// <summary>When first used.</summary>
-        DelayCreation
+        None
     }
 
     /// <summary>

@@ -7,28 +7,16 @@ using System.Globalization;
 namespace System.Windows.Media
 {
     /// <summary>
-    /// An ARGB color.
+    /// A color; nothing is drawn, so it is not kept.
     /// </summary>
     public struct Color
     {
-        /// <summary>The alpha.</summary>
-        public byte A { get; set; }
-
-        /// <summary>The red.</summary>
-        public byte R { get; set; }
-
-        /// <summary>The green.</summary>
-        public byte G { get; set; }
-
-        /// <summary>The blue.</summary>
-        public byte B { get; set; }
-
         /// <summary>
         /// A color of alpha, red, green and blue.
         /// </summary>
         public static Color FromArgb(byte a, byte r, byte g, byte b)
         {
-            return new Color { A = a, R = r, G = g, B = b };
+            return new Color();
         }
     }
 
@@ -56,11 +44,7 @@ namespace System.Windows.Media
         /// </summary>
         public SolidColorBrush(Color color)
         {
-            this.Color = color;
         }
-
-        /// <summary>The color.</summary>
-        public Color Color { get; set; }
     }
 
     /// <summary>

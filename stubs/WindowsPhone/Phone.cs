@@ -69,7 +69,7 @@ namespace Microsoft.Phone.Controls
             }
 
             this.Content = page;
-            page.OnNavigatedTo(new NavigationEventArgs(source, page));
+            page.OnNavigatedTo(new NavigationEventArgs());
             return true;
         }
 
@@ -282,17 +282,9 @@ namespace System.Windows.Navigation
     /// </summary>
     public class NavigationEventArgs : EventArgs
     {
-        internal NavigationEventArgs(Uri uri, object content)
+        internal NavigationEventArgs()
         {
-            this.Uri = uri;
-            this.Content = content;
         }
-
-        /// <summary>The Uri navigated to.</summary>
-        public Uri Uri { get; private set; }
-
-        /// <summary>The page shown.</summary>
-        public object Content { get; private set; }
     }
 }
 

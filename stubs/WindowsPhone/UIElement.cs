@@ -40,11 +40,6 @@ namespace System.Windows
         /// <summary>In the middle.</summary>
         Center,
 
-        /// <summary>At the right.</summary>
-        Right,
-
-        /// <summary>Across the parent.</summary>
-        Stretch
     }
 
     /// <summary>
@@ -58,11 +53,6 @@ namespace System.Windows
         /// <summary>In the middle.</summary>
         Center,
 
-        /// <summary>At the bottom.</summary>
-        Bottom,
-
-        /// <summary>Across the parent.</summary>
-        Stretch
     }
 
     /// <summary>
@@ -96,17 +86,9 @@ namespace System.Windows
         /// </summary>
         public Rect(double x, double y, double width, double height) : this()
         {
-            this.X = x;
-            this.Y = y;
             this.Width = width;
             this.Height = height;
         }
-
-        /// <summary>The left edge.</summary>
-        public double X { get; set; }
-
-        /// <summary>The top edge.</summary>
-        public double Y { get; set; }
 
         /// <summary>The width.</summary>
         public double Width { get; set; }
@@ -116,75 +98,48 @@ namespace System.Windows
     }
 
     /// <summary>
-    /// The four sides of a frame or margin.
+    /// The four sides of a frame or margin; nothing is laid out, so they are not kept.
     /// </summary>
     public struct Thickness
     {
         /// <summary>
         /// The same value on every side.
         /// </summary>
-        public Thickness(double uniformLength) : this(uniformLength, uniformLength, uniformLength, uniformLength)
+        public Thickness(double uniformLength)
         {
         }
 
         /// <summary>
         /// Left, top, right and bottom.
         /// </summary>
-        public Thickness(double left, double top, double right, double bottom) : this()
+        public Thickness(double left, double top, double right, double bottom)
         {
-            this.Left = left;
-            this.Top = top;
-            this.Right = right;
-            this.Bottom = bottom;
         }
-
-        /// <summary>The left side.</summary>
-        public double Left { get; set; }
-
-        /// <summary>The top side.</summary>
-        public double Top { get; set; }
-
-        /// <summary>The right side.</summary>
-        public double Right { get; set; }
-
-        /// <summary>The bottom side.</summary>
-        public double Bottom { get; set; }
     }
 
     /// <summary>
-    /// Whether a grid length is automatic, in pixels or a share of the rest.
+    /// Whether a grid length is automatic or a share of the rest.
     /// </summary>
     public enum GridUnitType
     {
         /// <summary>Sized to the content.</summary>
         Auto,
 
-        /// <summary>In pixels.</summary>
-        Pixel,
-
         /// <summary>A share of the room left.</summary>
         Star
     }
 
     /// <summary>
-    /// The height of a grid row.
+    /// The height of a grid row; nothing is laid out, so it is not kept.
     /// </summary>
     public struct GridLength
     {
         /// <summary>
         /// A length of a unit.
         /// </summary>
-        public GridLength(double value, GridUnitType type) : this()
+        public GridLength(double value, GridUnitType type)
         {
-            this.Value = value;
-            this.GridUnitType = type;
         }
-
-        /// <summary>The number.</summary>
-        public double Value { get; private set; }
-
-        /// <summary>The unit.</summary>
-        public GridUnitType GridUnitType { get; private set; }
     }
 
     /// <summary>
@@ -319,18 +274,6 @@ namespace System.Windows
         /// <summary>The height; NaN when not set.</summary>
         public double Height { get; set; }
 
-        /// <summary>The width given by the last Arrange.</summary>
-        public double ActualWidth
-        {
-            get { return this.RenderSize.Width; }
-        }
-
-        /// <summary>The height given by the last Arrange.</summary>
-        public double ActualHeight
-        {
-            get { return this.RenderSize.Height; }
-        }
-
         /// <summary>The outer margin.</summary>
         public Thickness Margin { get; set; }
 
@@ -456,10 +399,7 @@ namespace System.Windows
     public enum MessageBoxButton
     {
         /// <summary>OK alone.</summary>
-        OK,
-
-        /// <summary>OK and Cancel.</summary>
-        OKCancel
+        OK
     }
 
     /// <summary>
@@ -471,10 +411,7 @@ namespace System.Windows
         None,
 
         /// <summary>OK.</summary>
-        OK,
-
-        /// <summary>Cancel.</summary>
-        Cancel
+        OK
     }
 
     /// <summary>
