@@ -390,6 +390,7 @@ namespace UIFramework.Common
                     return;
                 }
 
+                SafeCreateDirectory(MetaFolder, store);
                 using (var writer = new System.IO.StreamWriter(store.OpenFile(path, FileMode.OpenOrCreate, FileAccess.Write)))
                 {
                     writer.WriteLine(value);

@@ -39,9 +39,9 @@ namespace UIFramework.Photo
             {
                 // the file was already converted, so the old one is deleted
                 JPGFilePath = ReplaceFileExtension(fileName, photo.FileExtension, photo2.FileExtension);
-                if (iStorage.FileExists(JPGFilePath))
+                if (iStorage.FileExists(storage.StorageDirectory + "/" + JPGFilePath))
                 {
-                    UIFramework.Common.IOHelper.SafeDeleteFile(fileName, iStorage);
+                    UIFramework.Common.IOHelper.SafeDeleteFile(storage.StorageDirectory + "/" + fileName, iStorage);
                     return null;
                 }
             }
@@ -72,9 +72,9 @@ namespace UIFramework.Photo
 
         private static string GetFileExtension(string fileName)
         {
-            // The two-photo extension is tested first, so a name ending in both extensions is
-            // treated as two-photo.
-            if (fileName.EndsWith(photo2.FileExtension))
+            // The two-photo extension is tested first and with its dot, since "id.b.xml" also ends
+            // in the one-photo extension and a one-photo name such as "...b.xml" must not match.
+            if (fileName.EndsWith("." + photo2.FileExtension))
                 return photo2.FileExtension;
 
             if (fileName.EndsWith(photo.FileExtension))
