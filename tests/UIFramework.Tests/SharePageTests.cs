@@ -90,7 +90,8 @@ namespace UIFramework.Tests
         }
 
         /// <summary>
-        /// Back closes the login view and then the full view, and the page stays each time.
+        /// Back closes the login view and then the full view, and the page stays each time; a tap on
+        /// the full view closes it too.
         /// </summary>
         [Fact]
         public void BackKeyClosesLoginAndFullView()
@@ -111,6 +112,10 @@ namespace UIFramework.Tests
             this.frame.PressBackKey();
 
             Assert.Same(this.page, this.frame.Content);
+            Assert.Equal(Visibility.Collapsed, this.Get<UIElement>("FullViewPanel").Visibility);
+
+            this.Get<UIElement>("imageViewer").PerformTap();
+            this.Get<UIElement>("imageFullViewer").PerformTap();
             Assert.Equal(Visibility.Collapsed, this.Get<UIElement>("FullViewPanel").Visibility);
         }
 
