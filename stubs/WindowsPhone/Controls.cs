@@ -174,8 +174,6 @@ namespace System.Windows.Controls
     /// </summary>
     public class Border : FrameworkElement
     {
-        private UIElement child;
-
         /// <summary>The frame's brush.</summary>
         public Brush BorderBrush { get; set; }
 
@@ -188,21 +186,8 @@ namespace System.Windows.Controls
         /// <summary>The framed element.</summary>
         public UIElement Child
         {
-            get
-            {
-                return this.child;
-            }
-
-            set
-            {
-                this.Adopt(this.child, value);
-                this.child = value;
-            }
-        }
-
-        internal override IList<UIElement> TreeChildren
-        {
-            get { return this.child == null ? base.TreeChildren : new[] { this.child }; }
+            get { return this.SingleChild; }
+            set { this.SingleChild = value; }
         }
     }
 
@@ -304,15 +289,10 @@ namespace System.Windows.Controls
             set
             {
                 object oldContent = this.content;
-                this.Adopt(oldContent as UIElement, value as UIElement);
                 this.content = value;
+                this.SingleChild = value as UIElement;
                 this.OnContentChanged(oldContent, value);
             }
-        }
-
-        internal override IList<UIElement> TreeChildren
-        {
-            get { return this.content is UIElement ? new[] { (UIElement)this.content } : base.TreeChildren; }
         }
 
         /// <summary>
@@ -328,26 +308,11 @@ namespace System.Windows.Controls
     /// </summary>
     public class UserControl : Control
     {
-        private UIElement content;
-
         /// <summary>The root element.</summary>
         public UIElement Content
         {
-            get
-            {
-                return this.content;
-            }
-
-            set
-            {
-                this.Adopt(this.content, value);
-                this.content = value;
-            }
-        }
-
-        internal override IList<UIElement> TreeChildren
-        {
-            get { return this.content == null ? base.TreeChildren : new[] { this.content }; }
+            get { return this.SingleChild; }
+            set { this.SingleChild = value; }
         }
     }
 

@@ -248,6 +248,8 @@ namespace System.Windows
     /// </summary>
     public class FrameworkElement : UIElement
     {
+        private UIElement singleChild;
+
         /// <summary>
         /// An element with no set size.
         /// </summary>
@@ -294,6 +296,28 @@ namespace System.Windows
 
         /// <summary>The parent in the tree.</summary>
         public DependencyObject Parent { get; internal set; }
+
+        /// <summary>
+        /// The one child of an element that holds one; setting it makes this element its parent.
+        /// </summary>
+        internal UIElement SingleChild
+        {
+            get
+            {
+                return this.singleChild;
+            }
+
+            set
+            {
+                this.Adopt(this.singleChild, value);
+                this.singleChild = value;
+            }
+        }
+
+        internal override IList<UIElement> TreeChildren
+        {
+            get { return this.singleChild == null ? base.TreeChildren : new[] { this.singleChild }; }
+        }
 
         /// <summary>
         /// The names that the element's XAML registered.
