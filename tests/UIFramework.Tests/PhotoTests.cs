@@ -205,6 +205,28 @@ namespace UIFramework.Tests
         }
 
         /// <summary>
+        /// SetPhoto replaces either photo of a new two-photo project and builds its thumbnail from
+        /// streams that the project has read before.
+        /// </summary>
+        [Fact]
+        public void SetPhotoReplacesEitherPhotoOfANewTwoPhotoProject()
+        {
+            InTwoPhotos(() =>
+            {
+                BiPhotoManager manager = new BiPhotoManager();
+                manager.BeginEditNewPhoto(Jpeg(400, 300));
+                BiPhotoProject project = Assert.IsType<BiPhotoProject>(manager.ActivePhoto);
+                project.AddBiPhoto(Jpeg(200, 100));
+
+                project.SetPhoto(Jpeg(300, 200), 1);
+                project.SetPhoto(Jpeg(100, 50), 2);
+                AssertJpeg(300, 200, project.OriginalStream);
+                AssertJpeg(100, 50, project.OriginalStream2);
+                AssertJpeg(157, 157, project.Thumbnail);
+            });
+        }
+
+        /// <summary>
         /// ReducePhoto drops the photo of its index, with its file, and keeps the other first.
         /// </summary>
         [Fact]
