@@ -247,6 +247,11 @@ namespace UIFramework.Photo
                 return null;
             }
 
+            // The project may have read either stream to its end before, so both are decoded from
+            // their start.
+            stream1.Position = 0;
+            stream2.Position = 0;
+
             // The two images are stacked vertically at 157 x 78.5 each, which gives a 157 x 157
             // square (78.5 * 2 = 157).
             StackPanel panel = new StackPanel();

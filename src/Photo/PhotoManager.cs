@@ -27,7 +27,7 @@ namespace UIFramework.Photo
         }
 
         /// <summary>
-        /// The projects, oldest first
+        /// The projects in the order that the storage lists their files, then those added since
         /// </summary>
         public List<Photo> Photos { get; private set; }
 
