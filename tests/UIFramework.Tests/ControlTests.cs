@@ -84,28 +84,21 @@ namespace UIFramework.Tests
         }
 
         /// <summary>
-        /// A loaded list with a filter lists every related app but the filtered one.
+        /// A loaded list with a filter lists every related app but the filtered one, and a later list
+        /// with another filter or none still lists it.
         /// </summary>
         [Fact]
         public void RelatedAppsLeaveOutFilteredApp()
         {
-            // The filter removes from the library's shared list, so its items are kept and put back.
-            Func<RelatedAppList, List<RelatedAppItem>> show = list =>
+            Func<string, IEnumerable<string>> show = filter =>
             {
+                RelatedAppList list = new RelatedAppList { FilterAppName = filter };
                 new PhoneApplicationFrame { Content = new Page { Content = new Grid { Children = { list } } } };
-                return (List<RelatedAppItem>)((ListBox)list.FindName("RelatedAppsList")).ItemsSource;
+                return ((List<RelatedAppItem>)((ListBox)list.FindName("RelatedAppsList")).ItemsSource).Select(a => a.AppName);
             };
-            List<RelatedAppItem> apps = show(new RelatedAppList()).ToList();
-            List<RelatedAppItem> shared = show(new RelatedAppList { FilterAppName = "Face Swap" });
-            try
-            {
-                Assert.Equal(new[] { "Face Mask", "Face Touch" }, shared.Select(a => a.AppName));
-            }
-            finally
-            {
-                shared.Clear();
-                shared.AddRange(apps);
-            }
+            Assert.Equal(new[] { "Face Mask", "Face Touch" }, show("Face Swap"));
+            Assert.Equal(new[] { "Face Swap", "Face Touch" }, show("Face Mask"));
+            Assert.Equal(new[] { "Face Mask", "Face Swap", "Face Touch" }, show(null));
         }
 
         /// <summary>
@@ -138,7 +131,8 @@ namespace UIFramework.Tests
             Button help = new Button { Name = "helpButton" };
             Button setting = new Button { Name = "settingButton" };
             Button about = new Button { Name = "aboutButton" };
-            PhoneApplicationFrame frame = new PhoneApplicationFrame { Content = new Page { Content = new Grid { Children = { toolbox, help, setting, about } } } };
+            Page host = new Page { Content = new Grid { Children = { toolbox, help, setting, about } } };
+            PhoneApplicationFrame frame = new PhoneApplicationFrame { Content = host };
 
             help.PerformClick();
             Assert.Equal(toolbox.HelpUrl, frame.CurrentSource);
@@ -146,6 +140,17 @@ namespace UIFramework.Tests
             Assert.Equal(toolbox.SettingUrl, frame.CurrentSource);
             about.PerformClick();
             Assert.Equal(toolbox.AboutUrl, frame.CurrentSource);
+
+            // Back on the page after leaving it, a press still opens one page: back returns to it.
+            toolbox.HelpUrl = new Uri("/UIFramework;component/Pages/PortraitSharePage.xaml", UriKind.Relative);
+            Output(() =>
+            {
+                frame.Navigate(toolbox.HelpUrl);
+                frame.PressBackKey();
+                help.PerformClick();
+                frame.PressBackKey();
+            });
+            Assert.Same(host, frame.Content);
         }
 
         /// <summary>

@@ -5,6 +5,8 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using Microsoft.FaceSdk.Image;
@@ -186,6 +188,30 @@ namespace UIFramework.Tests
         }
 
         /// <summary>
+        /// Two copies on two threads, which both read before either writes, each write their own bytes.
+        /// </summary>
+        [Fact]
+        public void CopiesOnTwoThreadsKeepTheirOwnBytes()
+        {
+            using (Barrier barrier = new Barrier(2))
+            {
+                Task.WaitAll(new byte[] { 1, 2 }.Select(value => Task.Run(() =>
+                    IOHelper.SafeCopyStream("copy" + value, new MeetingStream(value, barrier), null))).ToArray());
+            }
+
+            using (IsolatedStorageFile store = IOHelper.GetUserStore())
+            {
+                foreach (byte value in new byte[] { 1, 2 })
+                {
+                    using (BinaryReader file = new BinaryReader(store.OpenFile("copy" + value, FileMode.Open)))
+                    {
+                        Assert.Equal(Enumerable.Repeat(value, 8), file.ReadBytes(100));
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// SafeDeleteFile deletes a file and SafeDeleteDirectory a tree with files and a subdirectory.
         /// </summary>
         [Fact]
@@ -217,6 +243,36 @@ namespace UIFramework.Tests
                 WriteableBitmap small = IOHelper.OpenPhoto("p.jpg", 100, 100, store);
                 Assert.Equal(new[] { 400, 200, 100, 50 }, new[] { whole.PixelWidth, whole.PixelHeight, small.PixelWidth, small.PixelHeight });
             }
+        }
+    }
+
+    /// <summary>
+    /// Eight bytes of one value, whose first read waits until the other thread's first read is done.
+    /// </summary>
+    public class MeetingStream : MemoryStream
+    {
+        private readonly Barrier barrier;
+
+        /// <summary>
+        /// Eight bytes of the value; the first read meets the other reader at the barrier.
+        /// </summary>
+        public MeetingStream(byte value, Barrier barrier) : base(Enumerable.Repeat(value, 8).ToArray())
+        {
+            this.barrier = barrier;
+        }
+
+        /// <summary>
+        /// Reads, then waits at the barrier after a read that gave bytes.
+        /// </summary>
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            int read = base.Read(buffer, offset, count);
+            if (read > 0)
+            {
+                this.barrier.SignalAndWait(TimeSpan.FromSeconds(10));
+            }
+
+            return read;
         }
     }
 

@@ -227,7 +227,8 @@ namespace UIFramework.Tests
         }
 
         /// <summary>
-        /// ReducePhoto drops the photo of its index, with its file, and keeps the other first.
+        /// ReducePhoto drops the photo of its index, with its file, and keeps the other first, with
+        /// its own thumbnail; a second photo added after it is stored anew.
         /// </summary>
         [Fact]
         public void ReducePhotoKeepsTheOtherPhotoInTheFirstSlot()
@@ -243,6 +244,12 @@ namespace UIFramework.Tests
             Assert.Null(project.OriginalStream2);
             Assert.Null(project.Stream2);
             AssertStoredJpeg(200, 100);
+            AssertJpeg(157, 78, project.Thumbnail);
+
+            // A new second photo is stored beside the kept one.
+            project.AddBiPhoto(Jpeg(100, 50));
+            new PhotoStorage(StorageDirectory).SaveToStorage(project);
+            Assert.Equal(2, Files("*.jpg").Length);
 
             project.DeleteOriginalPhotoFromStorage();
             project = StoreTwo();
@@ -253,6 +260,7 @@ namespace UIFramework.Tests
             Assert.Null(project.OriginalStream2);
             Assert.Null(project.Stream2);
             AssertStoredJpeg(400, 300);
+            AssertJpeg(157, 117, project.Thumbnail);
         }
 
         /// <summary>

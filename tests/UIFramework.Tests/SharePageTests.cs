@@ -24,7 +24,7 @@ namespace UIFramework.Tests
         {
             "FacebookAppId", "FacebookAppSecret", "TwitterAppCallBack", "TwitterAppSecret",
             "TwitterAppKey", "SinaWeiboAppId", "SinaWeiboAppSecret", "SinaWeiboAppCallBack",
-            "WindowsLiveAppId", "WinsowsLiveAppSecret"
+            "WindowsLiveAppId", "WindowsLiveAppSecret"
         };
 
         private readonly PhoneApplicationFrame frame = new PhoneApplicationFrame();
@@ -62,12 +62,13 @@ namespace UIFramework.Tests
         }
 
         /// <summary>
-        /// A key missing from the query string shows the sns_app_info message.
+        /// A key missing from the query string shows the sns_app_info message; every key, none.
         /// </summary>
         [Fact]
         public void MissingKeyShowsAppInfoMessage()
         {
-            Assert.Contains(Strings.sns_app_info, Output(() => this.Open("WinsowsLiveAppSecret", null)));
+            Assert.Contains(Strings.sns_app_info, Output(() => this.Open("WindowsLiveAppSecret", null)));
+            Assert.DoesNotContain(Strings.sns_app_info, Output(() => this.Open(null, null)));
         }
 
         /// <summary>
