@@ -54,7 +54,7 @@ namespace SharePhoto
             PhoneApplicationFrame frame = new PhoneApplicationFrame();
             frame.Navigate(new Uri("/UIFramework;component/Pages/PortraitSharePage.xaml?FacebookAppId=12345&FacebookAppSecret=secret"
                 + "&TwitterAppCallBack=&TwitterAppSecret=&TwitterAppKey=&SinaWeiboAppId=&SinaWeiboAppSecret=&SinaWeiboAppCallBack="
-                + "&WindowsLiveAppId=&WinsowsLiveAppSecret=", UriKind.Relative));
+                + "&WindowsLiveAppId=&WindowsLiveAppSecret=", UriKind.Relative));
             PortraitSharePage page = (PortraitSharePage)frame.Content;
             page.ShareImageSource = picture;
             ((CheckBox)page.FindName("facebookchx")).IsChecked = true;

@@ -319,7 +319,8 @@ namespace UIFramework.Common
 
                 using (var disk = store.OpenFile(path, FileMode.OpenOrCreate, FileAccess.Write))
                 {
-                    var iobuf = buffer_;
+                    // Each copy reads into its own buffer, so copies on two threads keep their bytes.
+                    var iobuf = new byte[buffer_.Length];
                     var read = stream.Read(iobuf, 0, iobuf.Length);
 
                     while (read > 0)

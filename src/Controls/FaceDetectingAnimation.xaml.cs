@@ -134,6 +134,11 @@ namespace UIFramework.Controls
             FailedAnimation.Visibility = Visibility.Collapsed;
             SuccessAnimation.Visibility = Visibility.Collapsed;
             DetectingAnimationStory.Stop();
+            // The fades and the shake stop too, so their Completed does not clear
+            // IsAnimationRunning during a later detection.
+            FailedAnimationStory.Stop();
+            SuccessAnimationStory.Stop();
+            MobileAnimationStory.Stop();
             IsFaceDetecting = false;
             IsAnimationRunning = false;
         }

@@ -58,16 +58,17 @@ namespace UIFramework.Controls
 
         private void InitRelatedApps()
         {
+            // relatedApps is static and shared by every RelatedAppList, so the filter works on a
+            // copy of it.
+            List<RelatedAppItem> apps = new List<RelatedAppItem>(relatedApps);
             if (!String.IsNullOrEmpty(this.FilterAppName))
             {
-                // relatedApps is static, so removing an item changes the list for every
-                // RelatedAppList in the process, and later instances also miss that app.
-                foreach (RelatedAppItem item in relatedApps)
+                foreach (RelatedAppItem item in apps)
                 {
                     // AppName must match exactly, including case.
                     if (item.AppName == this.FilterAppName)
                     {
-                        relatedApps.Remove(item);
+                        apps.Remove(item);
                         // The break is required, because continuing a foreach after Remove throws
                         // InvalidOperationException.
                         break;
@@ -75,7 +76,7 @@ namespace UIFramework.Controls
                 }
             }
 
-            this.RelatedAppsList.ItemsSource = relatedApps;
+            this.RelatedAppsList.ItemsSource = apps;
         }
 
         #endregion private methods

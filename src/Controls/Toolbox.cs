@@ -81,7 +81,8 @@ namespace UIFramework.Controls
         #region Private Methods
         /// <summary>
         /// Help, Setting and About hold the x:Name of buttons on the host page, not labels. An
-        /// empty name or an element that is not a Button is skipped without error.
+        /// empty name or an element that is not a Button is skipped without error. Each Loaded
+        /// hooks a button once, so a return to the page does not add a second navigation.
         /// </summary>
         private void InitializeComponents(Page page)
         {
@@ -90,6 +91,7 @@ namespace UIFramework.Controls
                 this.helpBtn = page.FindName(Help) as Button;
                 if (helpBtn != null)
                 {
+                    this.helpBtn.Click -= new RoutedEventHandler(helpBtn_Click);
                     this.helpBtn.Click += new RoutedEventHandler(helpBtn_Click);
                 }
             }
@@ -99,6 +101,7 @@ namespace UIFramework.Controls
                 this.settingBtn = page.FindName(Setting) as Button;
                 if (settingBtn != null)
                 {
+                    this.settingBtn.Click -= new RoutedEventHandler(settingBtn_Click);
                     this.settingBtn.Click += new RoutedEventHandler(settingBtn_Click);
                 }
             }
@@ -108,6 +111,7 @@ namespace UIFramework.Controls
                 this.aboutBtn = page.FindName(About) as Button;
                 if (aboutBtn != null)
                 {
+                    this.aboutBtn.Click -= new RoutedEventHandler(aboutBtn_Click);
                     this.aboutBtn.Click += new RoutedEventHandler(aboutBtn_Click);
                 }
             }

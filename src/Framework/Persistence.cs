@@ -48,10 +48,13 @@ namespace UIFramework.Framework
                 {
                     if (instance == null)
                     {
-                        instance = new Persistence();
+                        // The instance is published only once its manager is loaded, since the
+                        // check above runs outside the lock.
+                        Persistence loaded = new Persistence();
                         // The active project id is read from PhoneApplicationService state. That
                         // state survives deactivation but not a fresh launch.
-                        instance.PhotoManager = LoadManager(ActiveProjectId);
+                        loaded.PhotoManager = LoadManager(ActiveProjectId);
+                        instance = loaded;
                     }
                 }
             }

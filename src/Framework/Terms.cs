@@ -34,10 +34,10 @@ namespace UIFramework.Framework
                 return;
             }
 
-            // Only the first-child chain is searched, so this finds an overlay added earlier to
-            // the root grid only if it sits on that chain; in that case nothing new is added.
+            // An overlay on the first-child chain, or one added earlier as the root grid's last
+            // child, means nothing new is added.
             var container = FindSimpleVisualChild<ITermsOfUse>(this.hostPage);
-            if (container != null)
+            if (container != null || this.FindRootGrid(hostPage).Children.OfType<ITermsOfUse>().Any())
             {
                 return;
             }

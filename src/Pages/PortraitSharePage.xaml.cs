@@ -202,7 +202,7 @@ namespace UIFramework.Pages
         }
 
         /// <summary>
-        /// Dims these four checkboxes and makes them ignore taps while a sign-in runs.
+        /// Dims the five network checkboxes and makes them ignore taps while a sign-in runs.
         /// </summary>
         private void UnableAuthServiceCheckBox()
         {
@@ -210,6 +210,8 @@ namespace UIFramework.Pages
             this.facebookchx.IsHitTestVisible = false;
             this.twitterchx.Opacity = 0.3;
             this.twitterchx.IsHitTestVisible = false;
+            this.flickrchx.Opacity = 0.3;
+            this.flickrchx.IsHitTestVisible = false;
             this.weibochx.Opacity = 0.3;
             this.weibochx.IsHitTestVisible = false;
             this.skydrivechx.Opacity = 0.3;
@@ -222,6 +224,8 @@ namespace UIFramework.Pages
             this.facebookchx.IsHitTestVisible = true;
             this.twitterchx.Opacity = 1;
             this.twitterchx.IsHitTestVisible = true;
+            this.flickrchx.Opacity = 1;
+            this.flickrchx.IsHitTestVisible = true;
             this.weibochx.Opacity = 1;
             this.weibochx.IsHitTestVisible = true;
             this.skydrivechx.Opacity = 1;
@@ -385,14 +389,14 @@ namespace UIFramework.Pages
                 this.socialCtrl.ServiceChanged += (obj, args) =>
                 {
                     // Detaching before attaching keeps a single subscription when the same
-                    // provider is set again.
+                    // provider is set again; a change to no network has no provider to attach.
                     if (this.socialCtrl.ServiceProvider != null)
                     {
                         this.socialCtrl.ServiceProvider.AuthenticationCompleted -= OnAuthenticationCompleted;
                         this.socialCtrl.ServiceProvider.PostPhotoCompleted -= OnPostPhotoCompleted;
+                        this.socialCtrl.ServiceProvider.AuthenticationCompleted += OnAuthenticationCompleted;
+                        this.socialCtrl.ServiceProvider.PostPhotoCompleted += OnPostPhotoCompleted;
                     }
-                    this.socialCtrl.ServiceProvider.AuthenticationCompleted += OnAuthenticationCompleted;
-                    this.socialCtrl.ServiceProvider.PostPhotoCompleted += OnPostPhotoCompleted;
                 };
                 this.socialCtrl.AuthenticatedPageLoaded += this.OnAuthenticationPageLoaded;
             };
@@ -428,7 +432,7 @@ namespace UIFramework.Pages
                 this.socialCtrl.AppInfo.SinaWeiboAppSecret = info["SinaWeiboAppSecret"].ToString();
                 this.socialCtrl.AppInfo.SinaWeiboAppCallBack = info["SinaWeiboAppCallBack"].ToString();
                 this.socialCtrl.AppInfo.WindowsLiveAppId = info["WindowsLiveAppId"].ToString();
-                this.socialCtrl.AppInfo.WindowsLiveAppSecrete = info["WinsowsLiveAppSecret"].ToString();
+                this.socialCtrl.AppInfo.WindowsLiveAppSecrete = info["WindowsLiveAppSecret"].ToString();
             }
             catch(KeyNotFoundException)
             {

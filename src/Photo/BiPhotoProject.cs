@@ -76,9 +76,9 @@ namespace UIFramework.Photo
             this.OriginalStream2 = imageStream;
             this.Stream2 = imageStream;
 
-            // GenerateThumbnail returns null when the first photo has no stream, so Thumbnail is
-            // null in that case.
-            this.Thumbnail = GenerateThumbnail(this.Stream, this.Stream2);
+            // BuildThumbnail falls back to the first original when the first photo has no working
+            // stream, as in a project loaded from storage.
+            BuildThumbnail();
         }
 
         /// <summary>
@@ -168,8 +168,23 @@ namespace UIFramework.Photo
                 DeletePhoto(this.fileName2);
             }
 
+            // The name is cleared too, so a second photo added later is stored under a new name.
+            this.fileName2 = null;
             this.OriginalStream2 = null;
             this.Stream2 = null;
+
+            // The project now holds one photo, so its thumbnail is rebuilt from that photo alone,
+            // from the start of its stream, or of its original when it has no working stream.
+            if (this.Stream == null)
+            {
+                this.Stream = this.OriginalStream;
+            }
+
+            if (this.Stream != null)
+            {
+                this.Stream.Position = 0;
+                BuildThumbnail();
+            }
         }
 
         /// <summary>
