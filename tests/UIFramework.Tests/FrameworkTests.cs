@@ -191,12 +191,12 @@ namespace UIFramework.Tests
         /// Two copies on two threads, which both read before either writes, each write their own bytes.
         /// </summary>
         [Fact]
-        public void CopiesOnTwoThreadsKeepTheirOwnBytes()
+        public async Task CopiesOnTwoThreadsKeepTheirOwnBytes()
         {
             using (Barrier barrier = new Barrier(2))
             {
-                Task.WaitAll(new byte[] { 1, 2 }.Select(value => Task.Run(() =>
-                    IOHelper.SafeCopyStream("copy" + value, new MeetingStream(value, barrier), null))).ToArray());
+                await Task.WhenAll(new byte[] { 1, 2 }.Select(value => Task.Run(() =>
+                    IOHelper.SafeCopyStream("copy" + value, new MeetingStream(value, barrier), null))));
             }
 
             using (IsolatedStorageFile store = IOHelper.GetUserStore())
