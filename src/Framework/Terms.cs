@@ -36,8 +36,9 @@ namespace UIFramework.Framework
 
             // An overlay on the first-child chain, or one added earlier as the root grid's last
             // child, means nothing new is added.
+            var rootGrid = this.FindRootGrid(hostPage);
             var container = FindSimpleVisualChild<ITermsOfUse>(this.hostPage);
-            if (container != null || this.FindRootGrid(hostPage).Children.OfType<ITermsOfUse>().Any())
+            if (container != null || rootGrid.Children.OfType<ITermsOfUse>().Any())
             {
                 return;
             }
@@ -45,7 +46,6 @@ namespace UIFramework.Framework
             var termsUI = new T();
             termsUI.Accepted += this.termsUI_Accepted;
 
-            var rootGrid = this.FindRootGrid(hostPage);
             // The ITermsOfUse constraint does not require a UIElement, so this is checked at run
             // time.
             var element = termsUI as UIElement;
