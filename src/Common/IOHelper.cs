@@ -357,7 +357,7 @@ namespace UIFramework.Common
 
             using (var ms = new MemoryStream())
             {
-                bitmap.SaveJpeg(ms, bitmap.PixelWidth, bitmap.PixelHeight, 0, 95);
+                bitmap.SaveJpeg(ms, bitmap.PixelWidth, bitmap.PixelHeight, 0, Constant.JpegQuality);
                 // SaveJpeg leaves the stream at its end. Without the rewind, the copy would write
                 // an empty file.
                 ms.Position = 0;

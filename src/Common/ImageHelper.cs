@@ -31,7 +31,7 @@ namespace UIFramework.Common
             {
                 // The JPEG keeps the bitmap's pixel size; 0 is the orientation argument and 95 the
                 // quality on a 0–100 scale.
-                bitmap.SaveJpeg(stream, bitmap.PixelWidth, bitmap.PixelHeight, 0, 95);
+                bitmap.SaveJpeg(stream, bitmap.PixelWidth, bitmap.PixelHeight, 0, Constant.JpegQuality);
                 // SaveJpeg leaves the position at the end of the stream, so it is rewound here for
                 // SavePicture to read the JPEG from its first byte.
                 stream.Position = Constant.Zero;
@@ -95,7 +95,7 @@ namespace UIFramework.Common
             mainTitle.Foreground = new SolidColorBrush(Constant.WatermarkMainTitleColor);
             //Base on FontSize define in resources and image pixelwidth / device screen
             //font size in resources is fontsize on devide screen
-            mainTitle.FontSize = 12 * ((double)SourceImage.PixelWidth / 400);            
+            mainTitle.FontSize = Constant.WatermarkFontSize * (SourceImage.PixelWidth / Constant.WatermarkScale);            
             stack.Children.Add(mainTitle);
 
             TextBlock subTitle = new TextBlock();
@@ -103,7 +103,7 @@ namespace UIFramework.Common
             subTitle.Foreground = new SolidColorBrush(Constant.WatermarkSubTitleColor);
             //Base on FontSize define in resources and image pixelwidth / device screen
             //font size in resources is fontsize on devide screen
-            subTitle.FontSize = 12 * ((double)SourceImage.PixelWidth / 400);
+            subTitle.FontSize = Constant.WatermarkFontSize * (SourceImage.PixelWidth / Constant.WatermarkScale);
             subTitle.Margin = Constant.WatermarkTitleMargin;            
             stack.Children.Add(subTitle);
 
@@ -112,7 +112,7 @@ namespace UIFramework.Common
             content.Foreground = new SolidColorBrush(Constant.WatermarkContentColor);
             //Base on FontSize define in resources and image pixelwidth / device screen
             //font size in resources is fontsize on devide screen
-            content.FontSize = 12 * ((double)SourceImage.PixelWidth / 400);
+            content.FontSize = Constant.WatermarkFontSize * (SourceImage.PixelWidth / Constant.WatermarkScale);
             stack.Children.Add(content);
 
             gridBg.Children.Add(imagePhoto);

@@ -13,6 +13,7 @@ using System.Net.NetworkInformation;
 using System.IO;
 using SocialNetwork;
 using SocialNetwork.Services;
+using UIFramework.Common;
 using UIFramework.Localization;
 using UIFramework.Controls;
 
@@ -92,7 +93,7 @@ namespace UIFramework.Pages
             using (MemoryStream stream = new MemoryStream())
             {
                 // JPEG at full pixel size with quality 95 and orientation 0.
-                bmp.SaveJpeg(stream, bmp.PixelWidth, bmp.PixelHeight, 0, 95);
+                bmp.SaveJpeg(stream, bmp.PixelWidth, bmp.PixelHeight, 0, Constant.JpegQuality);
                 stream.Position = 0;
                 PhotoItem photo = new PhotoItem();
                 photo.Name = "sample";

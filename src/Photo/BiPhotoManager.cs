@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Media.Imaging;
+using UIFramework.Common;
 
 namespace UIFramework.Photo
 {
@@ -78,7 +79,7 @@ namespace UIFramework.Photo
             MemoryStream ms = new MemoryStream();
             // The snapshot is encoded at full pixel size and quality 95. Only Stream2 is replaced,
             // so OriginalStream2 is kept.
-            snapshot.SaveJpeg(ms, snapshot.PixelWidth, snapshot.PixelHeight, 0, 95);
+            snapshot.SaveJpeg(ms, snapshot.PixelWidth, snapshot.PixelHeight, 0, Constant.JpegQuality);
             BiPhotoProject project = this.ActivePhoto as BiPhotoProject;
             project.Stream2 = ms;
         }

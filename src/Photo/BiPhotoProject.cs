@@ -271,13 +271,13 @@ namespace UIFramework.Photo
             // square (78.5 * 2 = 157).
             StackPanel panel = new StackPanel();
             Image image1 = new Image();
-            image1.Width = 157;
+            image1.Width = ThumbnailSize;
             image1.Height = 78.5;
             image1.Stretch = Stretch.UniformToFill;
             panel.Children.Add(image1);
 
             Image image2 = new Image();
-            image2.Width = 157;
+            image2.Width = ThumbnailSize;
             image2.Height = 78.5;
             image2.Stretch = Stretch.UniformToFill;
             panel.Children.Add(image2);
@@ -296,7 +296,7 @@ namespace UIFramework.Photo
 
             // The panel is never in the visual tree, so it must be measured and arranged by hand
             // before WriteableBitmap can render it.
-            panel.Measure(new System.Windows.Size(157, 157));
+            panel.Measure(new System.Windows.Size(ThumbnailSize, ThumbnailSize));
             panel.Arrange(new System.Windows.Rect(0, 0, panel.DesiredSize.Width, panel.DesiredSize.Height));
 
             WriteableBitmap writeBmp = new WriteableBitmap(panel, null);
@@ -304,7 +304,7 @@ namespace UIFramework.Photo
             MemoryStream ms = new MemoryStream();
             // JPEG quality is 95. The returned MemoryStream is left positioned at its end, so
             // readers must rewind it first.
-            writeBmp.SaveJpeg(ms, 157, 157, 0, 95);
+            writeBmp.SaveJpeg(ms, (int)ThumbnailSize, (int)ThumbnailSize, 0, Constant.JpegQuality);
           
             return ms;
         }

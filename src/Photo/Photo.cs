@@ -109,7 +109,7 @@ namespace UIFramework.Photo
                 thumbnailWidth = thumbnailHeight * bmp.PixelWidth / bmp.PixelHeight;
             }
             // Orientation 0 and JPEG quality 95. The result is left positioned at its end.
-            bmp.SaveJpeg(mem, (int)thumbnailWidth, (int)thumbnailHeight, 0, 95);
+            bmp.SaveJpeg(mem, (int)thumbnailWidth, (int)thumbnailHeight, 0, Constant.JpegQuality);
             return mem;
         }
 
