@@ -34,17 +34,17 @@ namespace UIFramework.Controls
                 DetectingState.Text = m_DetectingReminder;
             }
         }
-        private string m_FailedState;
+        private string m_FailedReminder;
         public string FailedReminder
         {
             get
             {
-                return m_FailedState;
+                return m_FailedReminder;
             }
             set
             {
-                m_FailedState = value;
-                FailedState.Text = m_FailedState;
+                m_FailedReminder = value;
+                FailedState.Text = m_FailedReminder;
             }
         }
         private string m_ShakePhoneReminder;
@@ -69,7 +69,7 @@ namespace UIFramework.Controls
             InitializeComponent();
             DataContext = this;
             DetectingState.Text = m_DetectingReminder;
-            FailedState.Text = m_FailedState;
+            FailedState.Text = m_FailedReminder;
             SuccessState.Text = m_ShakePhoneReminder;
             // The shake repeats forever, so it stops when the 3 s fade-in of the prompt ends; at
             // 0.4 s per full 80° to 100° swing, that is about seven and a half swings.

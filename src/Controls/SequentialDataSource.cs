@@ -52,10 +52,10 @@ namespace UIFramework.Controls
         {
             object response = null;
             var node = FindNode(relativeTo);
-            var next = node.Previous;
-            if (next != null)
+            var previous = node.Previous;
+            if (previous != null)
             {
-                response = next.Value;
+                response = previous.Value;
             }
             else
             {

@@ -31,7 +31,7 @@ namespace UIFramework.Controls
         public string Help { get; set; }
 
         /// <summary>
-        /// The uri to navigate to when helpb utton is clicked
+        /// The uri to navigate to when help button is clicked
         /// </summary>
         public Uri HelpUrl { get; set; }
 
@@ -41,7 +41,7 @@ namespace UIFramework.Controls
         public string Setting { get; set; }
 
         /// <summary>
-        /// The uri to navigate to when settingb utton is clicked
+        /// The uri to navigate to when setting button is clicked
         /// </summary>
         public Uri SettingUrl { get; set; }
 

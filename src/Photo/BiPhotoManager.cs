@@ -14,19 +14,19 @@ namespace UIFramework.Photo
     /// </summary>
     public class BiPhotoManager : PhotoManager
     {
-        public override void BeginEditNewPhoto(Stream imageSteam)
+        public override void BeginEditNewPhoto(Stream imageStream)
         {
-            if (imageSteam == null)
+            if (imageStream == null)
             {
                 this.ActivePhoto = null;
                 return;
             }
 
             // The project is added to the manager before editing begins, so it appears in Photos.
-            Photo bimap = new BiPhotoProject(imageSteam);
+            Photo project = new BiPhotoProject(imageStream);
             
-            this.AddPhoto(bimap);
-            this.BeginEditPhoto(bimap);
+            this.AddPhoto(project);
+            this.BeginEditPhoto(project);
         }
 
         /// <summary>

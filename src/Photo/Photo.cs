@@ -215,14 +215,14 @@ namespace UIFramework.Photo
 
         public virtual void Write(Stream stream, Photo photo)
         {
-            var w = new DataContractSerializer(typeof(PhotoRaw));
-            w.WriteObject(stream, new PhotoRaw(photo));
+            var serializer = new DataContractSerializer(typeof(PhotoRaw));
+            serializer.WriteObject(stream, new PhotoRaw(photo));
         }
 
         public virtual Photo Read(Stream stream)
         {
-            var f = new DataContractSerializer(typeof(PhotoRaw));
-            PhotoRaw raw = f.ReadObject(stream) as PhotoRaw;
+            var serializer = new DataContractSerializer(typeof(PhotoRaw));
+            PhotoRaw raw = serializer.ReadObject(stream) as PhotoRaw;
             return PhotoRaw.ToPhoto(raw);
         }
 

@@ -6,8 +6,8 @@ namespace UIFramework.Photo
 {
     public class PhotoFileReader
     {
-        private static IPhotoProjectSerializer photo = new Photo();
-        private static IPhotoProjectSerializer photo2 = new BiPhotoProject();
+        private static IPhotoProjectSerializer photoSerializer = new Photo();
+        private static IPhotoProjectSerializer biPhotoSerializer = new BiPhotoProject();
         private PhotoStorage storage;
 
         public PhotoFileReader(PhotoStorage storage)
@@ -17,10 +17,10 @@ namespace UIFramework.Photo
 
         private static IPhotoProjectSerializer GetSerializer(string fileExtension)
         {
-            if (photo.FileExtension == fileExtension)
-                return photo;
-            if (photo2.FileExtension == fileExtension)
-                return photo2;
+            if (photoSerializer.FileExtension == fileExtension)
+                return photoSerializer;
+            if (biPhotoSerializer.FileExtension == fileExtension)
+                return biPhotoSerializer;
 
             throw new InvalidOperationException("Unsupported file extension");
         }
@@ -31,15 +31,15 @@ namespace UIFramework.Photo
                 return null;
 
             string fileExtension = GetFileExtension(fileName);
-            string JPGFilePath;
+            string convertedFileName;
 
             // Only in TwoPhotos mode does a file without the two-photo extension count as old. In
             // any other mode every file is read as it is and never converted.
             if (!IsLatestExtension(fileExtension))
             {
                 // the file was already converted, so the old one is deleted
-                JPGFilePath = ReplaceFileExtension(fileName, photo.FileExtension, photo2.FileExtension);
-                if (iStorage.FileExists(storage.StorageDirectory + "/" + JPGFilePath))
+                convertedFileName = ReplaceFileExtension(fileName, photoSerializer.FileExtension, biPhotoSerializer.FileExtension);
+                if (iStorage.FileExists(storage.StorageDirectory + "/" + convertedFileName))
                 {
                     UIFramework.Common.IOHelper.SafeDeleteFile(storage.StorageDirectory + "/" + fileName, iStorage);
                     return null;
@@ -74,11 +74,11 @@ namespace UIFramework.Photo
         {
             // The two-photo extension is tested first and with its dot, since "id.b.xml" also ends
             // in the one-photo extension and a one-photo name such as "...b.xml" must not match.
-            if (fileName.EndsWith("." + photo2.FileExtension))
-                return photo2.FileExtension;
+            if (fileName.EndsWith("." + biPhotoSerializer.FileExtension))
+                return biPhotoSerializer.FileExtension;
 
-            if (fileName.EndsWith(photo.FileExtension))
-                return photo.FileExtension;
+            if (fileName.EndsWith(photoSerializer.FileExtension))
+                return photoSerializer.FileExtension;
 
             return null;
         }
@@ -107,7 +107,7 @@ namespace UIFramework.Photo
         {
             if (Framework.AppContext.Current.PhotoProjectType == Framework.PhotoProjectType.TwoPhotos)
             {
-                if (fileExtension != photo2.FileExtension)
+                if (fileExtension != biPhotoSerializer.FileExtension)
                     return false;
             }
             return true;
