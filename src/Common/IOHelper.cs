@@ -434,8 +434,7 @@ namespace UIFramework.Common
                 
                 using (var reader = new System.IO.StreamReader(store.OpenFile(path, FileMode.Open, FileAccess.Read)))
                 {
-                    var response = reader.ReadLine();
-                    return response ?? string.Empty;
+                    return reader.ReadLine() ?? string.Empty;
                 }
             }
             finally

@@ -129,8 +129,7 @@ namespace UIFramework.Common
 
             // This snapshot takes its size from the grid's arranged layout, so the layout must be
             // complete before this line.
-            var bitmap = new WriteableBitmap(gridBg, null);
-            return bitmap;
+            return new WriteableBitmap(gridBg, null);
         }
 
         public static WriteableBitmap CombineImages(IList<WriteableBitmap> imgBefore, IList<WriteableBitmap> imgAfter)

@@ -424,16 +424,16 @@ namespace UIFramework.Pages
             try
             {
                 IDictionary<string, string> info = this.NavigationContext.QueryString;
-                this.socialCtrl.AppInfo.FacebookAppId = info["FacebookAppId"].ToString();
-                this.socialCtrl.AppInfo.FacebookAppSecrete = info["FacebookAppSecret"].ToString();
-                this.socialCtrl.AppInfo.TwitterAppCallBack = info["TwitterAppCallBack"].ToString();
-                this.socialCtrl.AppInfo.TwitterAppSecret = info["TwitterAppSecret"].ToString();
-                this.socialCtrl.AppInfo.TwitterAppKey = info["TwitterAppKey"].ToString();
-                this.socialCtrl.AppInfo.SinaWeiboAppId = info["SinaWeiboAppId"].ToString();
-                this.socialCtrl.AppInfo.SinaWeiboAppSecret = info["SinaWeiboAppSecret"].ToString();
-                this.socialCtrl.AppInfo.SinaWeiboAppCallBack = info["SinaWeiboAppCallBack"].ToString();
-                this.socialCtrl.AppInfo.WindowsLiveAppId = info["WindowsLiveAppId"].ToString();
-                this.socialCtrl.AppInfo.WindowsLiveAppSecrete = info["WindowsLiveAppSecret"].ToString();
+                this.socialCtrl.AppInfo.FacebookAppId = info["FacebookAppId"];
+                this.socialCtrl.AppInfo.FacebookAppSecrete = info["FacebookAppSecret"];
+                this.socialCtrl.AppInfo.TwitterAppCallBack = info["TwitterAppCallBack"];
+                this.socialCtrl.AppInfo.TwitterAppSecret = info["TwitterAppSecret"];
+                this.socialCtrl.AppInfo.TwitterAppKey = info["TwitterAppKey"];
+                this.socialCtrl.AppInfo.SinaWeiboAppId = info["SinaWeiboAppId"];
+                this.socialCtrl.AppInfo.SinaWeiboAppSecret = info["SinaWeiboAppSecret"];
+                this.socialCtrl.AppInfo.SinaWeiboAppCallBack = info["SinaWeiboAppCallBack"];
+                this.socialCtrl.AppInfo.WindowsLiveAppId = info["WindowsLiveAppId"];
+                this.socialCtrl.AppInfo.WindowsLiveAppSecrete = info["WindowsLiveAppSecret"];
             }
             catch(KeyNotFoundException)
             {

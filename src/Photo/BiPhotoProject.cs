@@ -284,13 +284,11 @@ namespace UIFramework.Photo
 
             BitmapImage bitmap1 = new BitmapImage();
             bitmap1.SetSource(stream1);
-            WriteableBitmap bitmap = new WriteableBitmap(bitmap1);
-            image1.Source = bitmap;
+            image1.Source = new WriteableBitmap(bitmap1);
 
             BitmapImage bitmap2 = new BitmapImage();
             bitmap2.SetSource(stream2);
-            WriteableBitmap bitmap_2 = new WriteableBitmap(bitmap2);
-            image2.Source = bitmap_2;
+            image2.Source = new WriteableBitmap(bitmap2);
             
             panel.UpdateLayout();
 
