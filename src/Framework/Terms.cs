@@ -36,7 +36,7 @@ namespace UIFramework.Framework
 
             // An overlay on the first-child chain, or one added earlier as the root grid's last
             // child, means nothing new is added.
-            var rootGrid = this.FindRootGrid(hostPage);
+            var rootGrid = this.FindRootGrid(this.hostPage);
             var container = FindSimpleVisualChild<ITermsOfUse>(this.hostPage);
             if (container != null || rootGrid.Children.OfType<ITermsOfUse>().Any())
             {
